@@ -63,6 +63,7 @@ public class PlayerPowerManager : MonoBehaviour {
 	}
 
 	internal void DisableBadBone(){
+		PowerUpGenerator.instance.isPowerOnScreen = false;
         sc.invertDirection = false;
 		PlayerScript.instance.magnetObject.SetActive (false);
 	}

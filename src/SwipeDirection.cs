@@ -1,0 +1,1 @@
+public enum SwipeDirection { Up, Down, Left, Right }
