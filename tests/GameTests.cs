@@ -39,22 +39,21 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void FirstPressStartsTheRun() {
 		Assert.Equal("Start", Do("wait 0.5")["state"]);
-		Dictionary<string, string> s = Do("press 1 1", "release 1 1", "press 1 1");
+		Dictionary<string, string> s = Do("press 1 1", "release 1 1");
 		Assert.Equal("Playing", s["state"]);
 		Assert.Equal("off", s["tapToStart"]);
 		Assert.True(GamePlayGUI.instance.scoreText.gameObject.activeSelf);
 		AudioSource go = GameObject.Find("SwipeControl").GetComponent<AudioSource>();
 		Assert.True(go.isPlaying && go.clip == go.GetComponent<SwipeControl>().goSound);
-		float z = Pos.z;
-		Do("wait 1");
-		Assert.InRange(Pos.z - z, 49.9f, 50.1f);
 	}
 
 	[Fact]
 	public void ScoreIsTheDistanceFlooredAtZeroAndSpeedsUpTime() {
 		Assert.Equal("0", Do("wait 0.5")["score"]);
 		StartRun();
+		float start = Pos.z;
 		string score = Do("wait 1")["score"];
+		Assert.InRange(Pos.z - start, 49.9f, 50.1f);
 		Assert.Equal(((int)Pos.z - 2).ToString(), score);
 		foreach ((float z, string scale) in new[] { (1001.5f, "1.1"), (2501.5f, "1.3"), (5001.5f, "1.5") }) {
 			PlayerScript.instance.transform.position = new Vector3(0, 0, z);
