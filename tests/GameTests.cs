@@ -197,15 +197,13 @@ public class GameTests : IDisposable {
 		TextWriter console = Console.Out;
 		Console.SetOut(output);
 		Dictionary<string, string> s = Do(Put("SmallBarigade", 1, 5), Put("LargeBarigade", 1, 5), "wait 0.5");
-		Console.SetOut(console);
 		Assert.Equal("GameOver", s["state"]);
 		Assert.Equal("off", s["gameOver"]);
 		Assert.True(GameObject.Find("Main Camera").GetComponent<AudioSource>().mute);
 		Assert.False(SoundFxManager.instance.gameMusic.isPlaying);
 		Assert.True(GameObject.Find("Dog").GetComponent<Animator>().GetBool("Dead"));
 		Assert.Equal(int.Parse(s["score"]), PlayerPrefs.GetInt("BestScore", 0));
-		Console.SetOut(output);
-		s = Do(Put("Coin", 1, 0), "wait 1");
+		s = Do("wait 1");
 		Console.SetOut(console);
 		Assert.Equal("on", s["gameOver"]);
 		Assert.Single(output.ToString().Split('\n'), l => l.Contains("interstitial"));
