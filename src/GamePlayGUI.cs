@@ -18,6 +18,7 @@ public class GamePlayGUI : MonoBehaviour {
 
 	public GameObject highscoreText;
 	public int highscore;
+	float timeScaleBeforePause = 1;
 
 	void Awake(){
 		instance = this;
@@ -52,18 +53,20 @@ public class GamePlayGUI : MonoBehaviour {
 	void Update () {
 		// The distance along z, minus 2, truncated and floored at 0. For example, z of 3.7 gives
 		// 3, so the score is 1.
+		int lastScore = score;
 		score = (int)PlayerScript.instance.transform.position.z - 2;
 		score = Mathf.Max (0, score);
 		scoreText.text = score.ToString ();
 
-		// The rate changes only on a frame where the score equals 1000, 2500 or 5000 exactly.
-		if (score == 1000) {
+		// The rate changes only on the frame where the score reaches 1000, 2500 or 5000, even when
+		// a fast frame steps past the exact value.
+		if (lastScore < 1000 && score >= 1000) {
 			Time.timeScale = 1.1f;
 			Debug.Log (Time.timeScale);
-		} else if (score == 2500) {
+		} else if (lastScore < 2500 && score >= 2500) {
 			Time.timeScale = 1.3f;
 			Debug.Log (Time.timeScale);
-		} else if (score == 5000) {
+		} else if (lastScore < 5000 && score >= 5000) {
 			Time.timeScale = 1.5f;
 			Debug.Log (Time.timeScale);
 		}
@@ -100,14 +103,15 @@ public class GamePlayGUI : MonoBehaviour {
 
 	public void PauseGame(){
 		GameObject.Find ("Button Tap Sound").GetComponent<AudioSource> ().Play ();
-		// Toggles: 0 resumes at 1, and 1 shows an interstitial and pauses.
+		// Toggles: 0 resumes at the rate it paused, and any other rate shows an interstitial and pauses.
 		if(Time.timeScale == 0){
 			PausePanel.SetActive(false);
-			Time.timeScale = 1;
-		}else if(Time.timeScale == 1){
+			Time.timeScale = timeScaleBeforePause;
+		}else{
 			TenlogixAds.getInterestitial("MainMenu");
 			Debug.Log("ShowAdMob");
 			PausePanel.SetActive(true);
+			timeScaleBeforePause = Time.timeScale;
 			Time.timeScale = 0;
 		}
 	}

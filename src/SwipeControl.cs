@@ -96,12 +96,11 @@ public class SwipeControl : MonoBehaviour
         }
         else
         {
-            // Downward drags between 45 and 67.5 degrees match no branch and are only logged.
             if (angle >= 0 && angle < 45)
             {
                 Swiped(SwipeDirection.Left);
             }
-            else if (angle >= 67.5f && angle < 135)
+            else if (angle >= 45 && angle < 135)
             {
                 Swiped(SwipeDirection.Down);
             }

@@ -55,7 +55,7 @@ public class GameTests : IDisposable {
 		string score = Do("wait 1")["score"];
 		Assert.InRange(Pos.z - start, 49.9f, 50.1f);
 		Assert.Equal(((int)Pos.z - 2).ToString(), score);
-		foreach ((float z, string scale) in new[] { (1001.5f, "1.1"), (2501.5f, "1.3"), (5001.5f, "1.5") }) {
+		foreach ((float z, string scale) in new[] { (1001.5f, "1.1"), (2503f, "1.3"), (5003f, "1.5") }) {
 			PlayerScript.instance.transform.position = new Vector3(0, 0, z);
 			Assert.Equal(scale, Do("wait 0.02")["timeScale"]);
 		}
@@ -112,8 +112,7 @@ public class GameTests : IDisposable {
 		Swipe(10, 10);
 		Dictionary<string, string> s = Swipe(-60, -80);
 		Assert.Equal("1", s["lane"]);
-		Assert.Equal("Run", s["anim"]);
-		Assert.Equal("Roll", Swipe(0, -100)["anim"]);
+		Assert.Equal("Roll", s["anim"]);
 	}
 
 	[Fact]
@@ -223,6 +222,9 @@ public class GameTests : IDisposable {
 		Assert.Equal(z, Pos.z);
 		Assert.Equal("off", Do("click PauseGame")["pause"]);
 		Assert.True(Do("wait 1")["timeScale"] == "1" && Pos.z > z + 45);
+		PlayerScript.instance.transform.position = new Vector3(0, 0, 1001.5f);
+		Assert.Equal("on", Do("wait 0.02", "click PauseGame")["pause"]);
+		Assert.Equal("1.1", Do("click PauseGame")["timeScale"]);
 	}
 
 	[Fact]
