@@ -29,12 +29,12 @@ public class SwipeControl : MonoBehaviour
     void Update()
     {
         if (Input.GetMouseButtonDown(0))
-            OnMouseDown1();
+            OnMouseButtonDown();
         else if (Input.GetMouseButtonUp(0))
-            OnMouseUp1();
+            OnMouseButtonUp();
     }
 
-    private void OnMouseDown1()
+    private void OnMouseButtonDown()
     {
         // The first press starts the run. It is also tracked as a swipe start if the state is
         // Playing afterwards.
@@ -55,7 +55,7 @@ public class SwipeControl : MonoBehaviour
         touchStartingPos = Input.mousePosition; // Get the coordinates of the screen when the mouse button is pressed                    
     }
 
-    private void OnMouseUp1()
+    private void OnMouseButtonUp()
     {
         if (Game.gameState != Game.GameState.Playing)
             return;
