@@ -68,7 +68,6 @@ public class SwipeControl : MonoBehaviour
             return;
         
         
-        float deltaT = touchEndingTime - touchStartingTime;
         Vector2 delta = touchEndingPos - touchStartingPos;  // Get the distance alongs each axis the mouse has moved during the drag action
                 
         
